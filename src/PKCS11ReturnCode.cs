@@ -221,19 +221,19 @@ namespace ZalmeVel
         /// iterations, which may be retried, unlike the self-test failure that follows it.
         /// </summary>
         [StringValue("An iterative algorithm (for key pair generation, domain parameter generation etc.) failed because we have exceeded the maximum number of iterations")]      
-        CKR_EXCEEDED_MAX_ITERATIONS     =  0x000001C0,
+        CKR_EXCEEDED_MAX_ITERATIONS     =  0x000001B5,
         /// <summary>
         /// The description says the token has entered an error state after a failed self-test, so a
         /// retry against the same token is unlikely to succeed.
         /// </summary>
         [StringValue("A FIPS 140-2 power-up self-test or conditional self-test failed. The token entered an error state")]
-        CKR_FIPS_SELF_TEST_FAILED       =  0x000001C1,
+        CKR_FIPS_SELF_TEST_FAILED       =  0x000001B6,
         [StringValue("The Cryptoki library could not load a dependent shared library")]
-        CKR_LIBRARY_LOAD_FAILED         =  0x000001C2,
+        CKR_LIBRARY_LOAD_FAILED         =  0x000001B7,
         [StringValue("The specified PIN is too weak")]
-        CKR_PIN_TOO_WEAK                =  0x000001C3,
+        CKR_PIN_TOO_WEAK                =  0x000001B8,
         [StringValue("The public key fails a public key validation")]
-        CKR_PUBLIC_KEY_INVALID           = 0x000001C4,
+        CKR_PUBLIC_KEY_INVALID           = 0x000001B9,
         /// <summary>
         /// This is the highest standard code named here at 0x200; everything above it, up to the
         /// vendor base, has no member.
