@@ -26,17 +26,18 @@ class Program
         NativeLibrary.SetDllImportResolver(typeof(Pkcs11Library).Assembly,
             (name, assembly, path) => name == "libdl" ? NativeLibrary.Load("libdl.so.2") : IntPtr.Zero);
 
-        using Pkcs11Library library = new Pkcs11Library(module);
+        Pkcs11Library library = null;
 
         try
         {
+            library = new Pkcs11Library(module);
             Check(library.C_Initialize(null), "C_Initialize");
 
             ulong slotCount = 0;
             Check(library.C_GetSlotList(true, null, ref slotCount), "C_GetSlotList");
             if (slotCount == 0)
             {
-                Fail(PKCS11ReturnCode.CKR_NO_SLOTS, "C_GetSlotList");
+                Fail(PKCS11ReturnCode.CKR_NO_SLOTS, "No token found");
             }
             ulong[] slots = new ulong[slotCount];
             Check(library.C_GetSlotList(true, slots, ref slotCount), "C_GetSlotList");
@@ -68,20 +69,20 @@ class Program
             if (rv != PKCS11ReturnCode.CKR_OK)
             {
                 PKCS11CKAUtils.destroyAttributes(ref attributes);
-                Fail(rv, "getObjectAttributeValues");
+                Fail(rv, "getObjectAttributeValues failed");
             }
 
             foreach (ZalmeVel.CK_ATTRIBUTE attribute in attributes)
             {
                 byte[] value = new byte[attribute.ulValueLen];
                 Marshal.Copy(attribute.pValue, value, 0, value.Length);
-                Console.WriteLine("0x{0:X8} {1,4} bytes: {2}", (uint)attribute.type, attribute.ulValueLen, Convert.ToHexString(value));
+                Console.WriteLine("{0,-19} {1,4} bytes: {2}", (CKA)(uint)attribute.type, attribute.ulValueLen, Convert.ToHexString(value));
             }
 
             rv = PKCS11CKAUtils.destroyAttributes(ref attributes);
             if (rv != PKCS11ReturnCode.CKR_OK)
             {
-                Fail(rv, "destroyAttributes");
+                Fail(rv, "destroyAttributes failed");
             }
             library.C_Logout(session);
             library.C_CloseSession(session);
@@ -92,9 +93,15 @@ class Program
             Console.Error.WriteLine(ex.Message);
             return 1;
         }
+        catch (UnmanagedException ex)
+        {
+            Console.Error.WriteLine(new PKCS11Exception(ex.Message + " " + module, PKCS11ReturnCode.CKR_NO_LIBRARY_LOADED).Message);
+            return 1;
+        }
         finally
         {
-            library.C_Finalize(IntPtr.Zero);
+            library?.C_Finalize(IntPtr.Zero);
+            library?.Dispose();
         }
     }
 
@@ -102,12 +109,12 @@ class Program
     {
         if (rv != CKR.CKR_OK)
         {
-            Fail((PKCS11ReturnCode)(uint)rv, step);
+            Fail((PKCS11ReturnCode)(uint)rv, step + " failed");
         }
     }
 
-    static void Fail(PKCS11ReturnCode code, string step)
+    static void Fail(PKCS11ReturnCode code, string text)
     {
-        throw new PKCS11Exception(step + " failed", code);
+        throw new PKCS11Exception(text, code);
     }
 }
