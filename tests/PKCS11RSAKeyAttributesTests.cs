@@ -10,6 +10,16 @@ public class PKCS11RSAKeyAttributesTests
         return key.getAttributes.Select(a => a.type + " " + Convert.ToHexString(PKCS11CKAUtilsTests.Read(a))).ToArray();
     }
 
+    static (PKCS11RSAPrivateKeyAttributes, PKCS11RSAPublicKeyAttributes) Initialize(PKCS11RSAKeyPairArgs args)
+    {
+        PKCS11RSAPrivateKeyAttributes privateKey = new PKCS11RSAPrivateKeyAttributes();
+        PKCS11RSAPublicKeyAttributes publicKey = new PKCS11RSAPublicKeyAttributes();
+
+        Assert.Equal(PKCS11ReturnCode.CKR_OK, privateKey.initializeKeyAttributes(ref args));
+        Assert.Equal(PKCS11ReturnCode.CKR_OK, publicKey.initializeKeyAttributes(ref args));
+        return (privateKey, publicKey);
+    }
+
     [Fact]
     public void KeyPairTemplatesHoldTheRequestedAttributes()
     {
@@ -24,11 +34,7 @@ public class PKCS11RSAKeyAttributesTests
             privateKeyLabel = "priv",
             publicKeyLabel = "pub"
         };
-        PKCS11RSAPrivateKeyAttributes privateKey = new PKCS11RSAPrivateKeyAttributes();
-        PKCS11RSAPublicKeyAttributes publicKey = new PKCS11RSAPublicKeyAttributes();
-
-        Assert.Equal(PKCS11ReturnCode.CKR_OK, privateKey.initializeKeyAttributes(ref args));
-        Assert.Equal(PKCS11ReturnCode.CKR_OK, publicKey.initializeKeyAttributes(ref args));
+        (PKCS11RSAPrivateKeyAttributes privateKey, PKCS11RSAPublicKeyAttributes publicKey) = Initialize(args);
 
         Assert.Equal(new[]
         {
@@ -69,11 +75,7 @@ public class PKCS11RSAKeyAttributesTests
             publicKeyID = new byte[] { 0x02 },
             privateKeyLabel = "priv"
         };
-        PKCS11RSAPrivateKeyAttributes privateKey = new PKCS11RSAPrivateKeyAttributes();
-        PKCS11RSAPublicKeyAttributes publicKey = new PKCS11RSAPublicKeyAttributes();
-
-        Assert.Equal(PKCS11ReturnCode.CKR_OK, privateKey.initializeKeyAttributes(ref args));
-        Assert.Equal(PKCS11ReturnCode.CKR_OK, publicKey.initializeKeyAttributes(ref args));
+        (PKCS11RSAPrivateKeyAttributes privateKey, PKCS11RSAPublicKeyAttributes publicKey) = Initialize(args);
 
         Assert.Equal(new[]
         {
