@@ -640,9 +640,10 @@ namespace ZalmeVel
                  */
                 retVal = wrapper.C_GetAttributeValue(hSession, hObject, attributes, (uint)attributes.Length);
                 
-                // Any failure in the length-query pass aborts before anything is allocated. If the
-                // token rejects even one attribute, no values are fetched at all.
-                if (retVal != PKCS11ReturnCode.CKR_OK)
+                // A type the object lacks or keeps sensitive does not stop the others: the token
+                // still reports their lengths, and marks the refused ones unavailable. Any other
+                // failure in the length-query pass aborts before anything is allocated.
+                if (retVal != PKCS11ReturnCode.CKR_OK && retVal != PKCS11ReturnCode.CKR_ATTRIBUTE_TYPE_INVALID && retVal != PKCS11ReturnCode.CKR_ATTRIBUTE_SENSITIVE)
                 {
                     throw new PKCS11Exception("One or more calling arguments is invalid", retVal);
                 }
@@ -656,9 +657,10 @@ namespace ZalmeVel
                  */
                 for (int iLoop = 0; iLoop < attributes.Length; iLoop++)
                 {
-                    // Entries that come back with length 0 get no buffer and no second call. Their
-                    // pValue stays zero, so destroying them later is a no-op.
-                    if (attributes[iLoop].ulValueLen > 0)
+                    // Entries that come back with length 0, or unavailable (CK_UNAVAILABLE_INFORMATION,
+                    // uint.MaxValue here), get no buffer and no second call. Their pValue stays zero,
+                    // so destroying them later is a no-op.
+                    if (attributes[iLoop].ulValueLen > 0 && attributes[iLoop].ulValueLen != uint.MaxValue)
                     {
                         // The token reported the length as a uint, and this cast to int assumes it
                         // fits. A length above int.MaxValue would become negative.
@@ -696,7 +698,8 @@ namespace ZalmeVel
                     }
                 }
 
-                // Partial success is reported as CKR_ATTRIBUTE_VALUE_INVALID, not by throwing. The
+                // Partial success is reported as CKR_ATTRIBUTE_VALUE_INVALID, or as the token's
+                // CKR_ATTRIBUTE_TYPE_INVALID or CKR_ATTRIBUTE_SENSITIVE, not by throwing. The
                 // caller must still check each entry's pointer to see which values were filled.
                 if (failCount > 0)
                 {

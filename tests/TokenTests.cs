@@ -13,7 +13,8 @@ using ZalmeVel;
 using InteropAttribute = Net.Pkcs11Interop.LowLevelAPI80.CK_ATTRIBUTE;
 
 /// <summary>
-/// A SoftHSM2 token in a temporary folder, with a session open and an RSA public key on it.
+/// A SoftHSM2 token in a temporary folder, with a session open, an RSA public key and a
+/// sensitive AES key on it.
 /// </summary>
 public class TokenFixture : IDisposable
 {
@@ -25,6 +26,7 @@ public class TokenFixture : IDisposable
     public readonly Pkcs11Library Library;
     public readonly ulong Session;
     public readonly ulong PublicKey;
+    public readonly ulong SecretKey;
 
     public TokenFixture()
     {
@@ -63,6 +65,16 @@ public class TokenFixture : IDisposable
             CkaUtils.CreateAttribute(CKA.CKA_LABEL, "test key")
         };
         Assert.Equal(CKR.CKR_OK, Library.C_CreateObject(Session, template, (ulong)template.Length, ref PublicKey));
+        Free(template);
+
+        InteropAttribute[] secret = { CkaUtils.CreateAttribute(CKA.CKA_VALUE_LEN, 16ul), CkaUtils.CreateAttribute(CKA.CKA_SENSITIVE, true), CkaUtils.CreateAttribute(CKA.CKA_PRIVATE, false) };
+        CK_MECHANISM mechanism = CkmUtils.CreateMechanism(CKM.CKM_AES_KEY_GEN);
+        Assert.Equal(CKR.CKR_OK, Library.C_GenerateKey(Session, ref mechanism, secret, (ulong)secret.Length, ref SecretKey));
+        Free(secret);
+    }
+
+    static void Free(InteropAttribute[] template)
+    {
         for (int i = 0; i < template.Length; i++)
         {
             UnmanagedMemory.Free(ref template[i].value);
@@ -108,12 +120,24 @@ public class TokenTests : IClassFixture<TokenFixture>
     }
 
     [Fact]
-    public void GetObjectAttributeValuesReportsBadCallsAndRefusedTypes()
+    public void GetObjectAttributeValuesReadsAroundRefusedTypesAndReportsBadCalls()
     {
+        PKCS11Wrapper wrapper = new PKCS11Wrapper(_token.Library);
         ZalmeVel.CK_ATTRIBUTE[] attributes = PKCS11CKAUtils.createAllAttributesTemplate();
 
         Assert.Equal(PKCS11ReturnCode.CKR_BAD_FUNCTION, PKCS11CKAUtils.getObjectAttributeValues(null, (uint)_token.Session, (uint)_token.PublicKey, attributes));
-        Assert.Equal(PKCS11ReturnCode.CKR_ATTRIBUTE_TYPE_INVALID, PKCS11CKAUtils.getObjectAttributeValues(new PKCS11Wrapper(_token.Library), (uint)_token.Session, (uint)_token.PublicKey, attributes));
-        Assert.All(attributes, a => Assert.Equal(IntPtr.Zero, a.pValue));
+
+        // A public key lacks most of the listed types; those it has are still read.
+        Assert.Equal(PKCS11ReturnCode.CKR_ATTRIBUTE_TYPE_INVALID, PKCS11CKAUtils.getObjectAttributeValues(wrapper, (uint)_token.Session, (uint)_token.PublicKey, attributes));
+        Assert.Equal(_token.Modulus, PKCS11CKAUtilsTests.Read(attributes.First(a => a.type == CK_ATTRIBUTE_TYPE.CKA_MODULUS)));
+        Assert.Equal(IntPtr.Zero, attributes.First(a => a.type == CK_ATTRIBUTE_TYPE.CKA_PRIVATE_EXPONENT).pValue);
+        Assert.Equal(PKCS11ReturnCode.CKR_OK, PKCS11CKAUtils.destroyAttributes(ref attributes));
+
+        // A sensitive key's value is refused; its length is still read.
+        ZalmeVel.CK_ATTRIBUTE[] secret = { new() { type = CK_ATTRIBUTE_TYPE.CKA_VALUE }, new() { type = CK_ATTRIBUTE_TYPE.CKA_VALUE_LEN } };
+        Assert.Equal(PKCS11ReturnCode.CKR_ATTRIBUTE_SENSITIVE, PKCS11CKAUtils.getObjectAttributeValues(wrapper, (uint)_token.Session, (uint)_token.SecretKey, secret));
+        Assert.Equal(IntPtr.Zero, secret[0].pValue);
+        Assert.Equal(BitConverter.GetBytes(16ul), PKCS11CKAUtilsTests.Read(secret[1]));
+        Assert.Equal(PKCS11ReturnCode.CKR_OK, PKCS11CKAUtils.destroyAttributes(ref secret));
     }
 }
