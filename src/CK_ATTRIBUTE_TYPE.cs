@@ -5,14 +5,10 @@ namespace ZalmeVel
     /// </summary>
     public enum CK_ATTRIBUTE_TYPE : uint
     {
-        /// <summary>
-        /// The four CK_OTP_FORMAT values share their numbers with CKA_CLASS, CKA_TOKEN,
-        /// CKA_PRIVATE and CKA_LABEL, and the templates use them in those places.
-        /// </summary>
-        CK_OTP_FORMAT_DECIMAL = 0x00000000,
-        CK_OTP_FORMAT_HEXADECIMAL = 0x00000001,
-        CK_OTP_FORMAT_ALPHANUMERIC = 0x00000002,
-        CK_OTP_FORMAT_BINARY = 0x00000003,
+        CKA_CLASS = 0x00000000,
+        CKA_TOKEN = 0x00000001,
+        CKA_PRIVATE = 0x00000002,
+        CKA_LABEL = 0x00000003,
         CKA_APPLICATION = 0x00000010,
         CKA_VALUE = 0x00000011,
         CKA_OBJECT_ID = 0x00000012,

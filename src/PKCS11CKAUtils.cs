@@ -747,25 +747,25 @@ namespace ZalmeVel
                 {
                     new CK_ATTRIBUTE()
                     {
-                        type = CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_DECIMAL,
+                        type = CK_ATTRIBUTE_TYPE.CKA_CLASS,
                         pValue = IntPtr.Zero,
                         ulValueLen = 0
                     },
                     new CK_ATTRIBUTE()
                     {
-                        type = CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_HEXADECIMAL,
+                        type = CK_ATTRIBUTE_TYPE.CKA_TOKEN,
                         pValue = IntPtr.Zero,
                         ulValueLen = 0
                     },
                     new CK_ATTRIBUTE()
                     {
-                        type = CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_ALPHANUMERIC,
+                        type = CK_ATTRIBUTE_TYPE.CKA_PRIVATE,
                         pValue = IntPtr.Zero,
                         ulValueLen = 0
                     },
                     new CK_ATTRIBUTE()
                     {
-                        type = CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY,
+                        type = CK_ATTRIBUTE_TYPE.CKA_LABEL,
                         pValue = IntPtr.Zero,
                         ulValueLen = 0
                     },
@@ -1199,19 +1199,19 @@ namespace ZalmeVel
                 {
                     new CK_ATTRIBUTE()
                     {
-                        type = CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_DECIMAL,
+                        type = CK_ATTRIBUTE_TYPE.CKA_CLASS,
                         pValue = IntPtr.Zero,
                         ulValueLen = 0
                     },
                     new CK_ATTRIBUTE()
                     {
-                        type = CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_HEXADECIMAL,
+                        type = CK_ATTRIBUTE_TYPE.CKA_TOKEN,
                         pValue = IntPtr.Zero,
                         ulValueLen = 0
                     },
                     new CK_ATTRIBUTE()
                     {
-                        type = CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_ALPHANUMERIC,
+                        type = CK_ATTRIBUTE_TYPE.CKA_PRIVATE,
                         pValue = IntPtr.Zero,
                         ulValueLen = 0
                     },
@@ -1235,7 +1235,7 @@ namespace ZalmeVel
                     },
                     new CK_ATTRIBUTE()
                     {
-                        type = CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY,
+                        type = CK_ATTRIBUTE_TYPE.CKA_LABEL,
                         pValue = IntPtr.Zero,
                         ulValueLen = 0
                     }

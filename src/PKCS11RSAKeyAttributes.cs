@@ -133,11 +133,11 @@ namespace ZalmeVel
                     _keyTemplate.Add(newAttribute);
                 }
 
-                if (_keyArgs.privateKeyFlags.HasFlag(CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY))
+                if (_keyArgs.privateKeyFlags.HasFlag(CK_ATTRIBUTE_TYPE.CKA_LABEL))
                 {
                     if (_keyArgs.privateKeyLabel != null)
                     {
-                        returnCode = PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY, _keyArgs.privateKeyLabel, System.Text.Encoding.ASCII, out newAttribute);
+                        returnCode = PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_LABEL, _keyArgs.privateKeyLabel, System.Text.Encoding.ASCII, out newAttribute);
                         if (returnCode != PKCS11ReturnCode.CKR_OK)
                         {
                             throw new PKCS11Exception("Failed to create 'CKA_LABEL' attribute", returnCode);
@@ -146,14 +146,14 @@ namespace ZalmeVel
                     }
                 }
 
-                returnCode = PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_HEXADECIMAL, true, out newAttribute);
+                returnCode = PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_TOKEN, true, out newAttribute);
                 if (returnCode != PKCS11ReturnCode.CKR_OK)
                 {
                     throw new PKCS11Exception("Failed to create 'CKA_TOKEN' attribute", returnCode);
                 }
                 _keyTemplate.Add(newAttribute);
 
-                returnCode = PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_ALPHANUMERIC, true, out newAttribute);
+                returnCode = PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_PRIVATE, true, out newAttribute);
                 if (returnCode != PKCS11ReturnCode.CKR_OK)
                 {
                     throw new PKCS11Exception("Failed to create 'CKA_PRIVATE' attribute", returnCode);
@@ -244,11 +244,11 @@ namespace ZalmeVel
                     _keyTemplate.Add(newAttribute);
                 }
 
-                if (_keyArgs.publicKeyFlags.HasFlag(CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY))
+                if (_keyArgs.publicKeyFlags.HasFlag(CK_ATTRIBUTE_TYPE.CKA_LABEL))
                 {
                     if (_keyArgs.publicKeyLabel != null)
                     {
-                        returnCode = PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY, _keyArgs.publicKeyLabel, System.Text.Encoding.ASCII, out newAttribute);
+                        returnCode = PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_LABEL, _keyArgs.publicKeyLabel, System.Text.Encoding.ASCII, out newAttribute);
                         if (returnCode != PKCS11ReturnCode.CKR_OK)
                         {
                             throw new PKCS11Exception("Failed to create 'CKA_LABEL' attribute", returnCode);
@@ -257,7 +257,7 @@ namespace ZalmeVel
                     }
                 }
 
-                returnCode = PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_HEXADECIMAL, true, out newAttribute);
+                returnCode = PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_TOKEN, true, out newAttribute);
                 if (returnCode != PKCS11ReturnCode.CKR_OK)
                 {
                     throw new PKCS11Exception("Failed to create 'CKA_TOKEN' attribute", returnCode);

@@ -2,8 +2,8 @@ namespace ZalmeVel
 {
     /// <summary>
     /// What the RSA key-pair templates are built from. The flags are tested with HasFlag:
-    /// CKA_ID | CK_OTP_FORMAT_BINARY asks for the ID and the label, CKA_DECRYPT | CKA_SIGN for
-    /// both usages of the private key.
+    /// CKA_ID | CKA_LABEL asks for the ID and the label, CKA_DECRYPT | CKA_SIGN for both usages
+    /// of the private key.
     /// </summary>
     public struct PKCS11RSAKeyPairArgs
     {

@@ -36,8 +36,8 @@ public class PKCS11CKAUtilsTests
         AssertCreated(PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_SIGN, false, out attribute), attribute, CK_ATTRIBUTE_TYPE.CKA_SIGN, 0x00);
         AssertCreated(PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_VALUE_LEN, -2, out attribute), attribute, CK_ATTRIBUTE_TYPE.CKA_VALUE_LEN, 0xFE, 0xFF, 0xFF, 0xFF);
         AssertCreated(PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_MODULUS_BITS, 0x01020304u, out attribute), attribute, CK_ATTRIBUTE_TYPE.CKA_MODULUS_BITS, 0x04, 0x03, 0x02, 0x01);
-        AssertCreated(PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY, "Clé", Encoding.ASCII, out attribute), attribute, CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY, 0x43, 0x6C, 0x3F);
-        AssertCreated(PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY, "Clé", Encoding.UTF8, out attribute), attribute, CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY, 0x43, 0x6C, 0xC3, 0xA9);
+        AssertCreated(PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_LABEL, "Clé", Encoding.ASCII, out attribute), attribute, CK_ATTRIBUTE_TYPE.CKA_LABEL, 0x43, 0x6C, 0x3F);
+        AssertCreated(PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_LABEL, "Clé", Encoding.UTF8, out attribute), attribute, CK_ATTRIBUTE_TYPE.CKA_LABEL, 0x43, 0x6C, 0xC3, 0xA9);
 
         byte[] id = { 0x0A, 0x0B, 0x0C };
         PKCS11ReturnCode rv = PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_ID, id, out attribute);
@@ -54,9 +54,9 @@ public class PKCS11CKAUtilsTests
     {
         CK_ATTRIBUTE? attribute;
 
-        Assert.Equal(PKCS11ReturnCode.CKR_ARGUMENTS_BAD, PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY, null, Encoding.ASCII, out attribute));
+        Assert.Equal(PKCS11ReturnCode.CKR_ARGUMENTS_BAD, PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_LABEL, null, Encoding.ASCII, out attribute));
         Assert.Null(attribute);
-        Assert.Equal(PKCS11ReturnCode.CKR_ARGUMENTS_BAD, PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY, "label", new UTF8Encoding(), out attribute));
+        Assert.Equal(PKCS11ReturnCode.CKR_ARGUMENTS_BAD, PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_LABEL, "label", new UTF8Encoding(), out attribute));
         Assert.Null(attribute);
         Assert.Equal(PKCS11ReturnCode.CKR_ARGUMENTS_BAD, PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_ID, (byte[])null, out attribute));
         Assert.Null(attribute);
@@ -110,15 +110,15 @@ public class PKCS11CKAUtilsTests
         Assert.All(publicKey.Concat(all), a => Assert.Equal(0u, a.ulValueLen));
         Assert.Equal(new[]
         {
-            CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_DECIMAL, CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_HEXADECIMAL,
-            CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_ALPHANUMERIC, CK_ATTRIBUTE_TYPE.CKA_MODULUS,
-            CK_ATTRIBUTE_TYPE.CKA_PUBLIC_EXPONENT, CK_ATTRIBUTE_TYPE.CKA_ID, CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY
+            CK_ATTRIBUTE_TYPE.CKA_CLASS, CK_ATTRIBUTE_TYPE.CKA_TOKEN,
+            CK_ATTRIBUTE_TYPE.CKA_PRIVATE, CK_ATTRIBUTE_TYPE.CKA_MODULUS,
+            CK_ATTRIBUTE_TYPE.CKA_PUBLIC_EXPONENT, CK_ATTRIBUTE_TYPE.CKA_ID, CK_ATTRIBUTE_TYPE.CKA_LABEL
         }, publicKey.Select(a => a.type));
         Assert.Equal(71, all.Length);
         Assert.Equal(new[]
         {
-            CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_DECIMAL, CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_HEXADECIMAL,
-            CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_ALPHANUMERIC, CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY, CK_ATTRIBUTE_TYPE.CKA_APPLICATION
+            CK_ATTRIBUTE_TYPE.CKA_CLASS, CK_ATTRIBUTE_TYPE.CKA_TOKEN,
+            CK_ATTRIBUTE_TYPE.CKA_PRIVATE, CK_ATTRIBUTE_TYPE.CKA_LABEL, CK_ATTRIBUTE_TYPE.CKA_APPLICATION
         }, all.Take(5).Select(a => a.type));
         Assert.Equal(CK_ATTRIBUTE_TYPE.CKA_UNWRAP_TEMPLATE, all[^1].type);
     }

@@ -26,8 +26,8 @@ public class PKCS11RSAKeyAttributesTests
         PKCS11RSAKeyPairArgs args = new PKCS11RSAKeyPairArgs
         {
             keySize = 2048,
-            privateKeyFlags = CK_ATTRIBUTE_TYPE.CKA_ID | CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY,
-            publicKeyFlags = CK_ATTRIBUTE_TYPE.CKA_ID | CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY,
+            privateKeyFlags = CK_ATTRIBUTE_TYPE.CKA_ID | CK_ATTRIBUTE_TYPE.CKA_LABEL,
+            publicKeyFlags = CK_ATTRIBUTE_TYPE.CKA_ID | CK_ATTRIBUTE_TYPE.CKA_LABEL,
             decryptSignFlags = CK_ATTRIBUTE_TYPE.CKA_DECRYPT | CK_ATTRIBUTE_TYPE.CKA_SIGN,
             privateKeyID = new byte[] { 0x01 },
             publicKeyID = new byte[] { 0x02 },
@@ -39,9 +39,9 @@ public class PKCS11RSAKeyAttributesTests
         Assert.Equal(new[]
         {
             "CKA_ID 01",
-            "CK_OTP_FORMAT_BINARY 70726976", // "priv" in ASCII
-            "CK_OTP_FORMAT_HEXADECIMAL 01",
-            "CK_OTP_FORMAT_ALPHANUMERIC 01",
+            "CKA_LABEL 70726976", // "priv" in ASCII
+            "CKA_TOKEN 01",
+            "CKA_PRIVATE 01",
             "CKA_DECRYPT 01",
             "CKA_SIGN 01",
             "CKA_KEY_TYPE 00000000"
@@ -49,8 +49,8 @@ public class PKCS11RSAKeyAttributesTests
         Assert.Equal(new[]
         {
             "CKA_ID 02",
-            "CK_OTP_FORMAT_BINARY 707562", // "pub" in ASCII
-            "CK_OTP_FORMAT_HEXADECIMAL 01",
+            "CKA_LABEL 707562", // "pub" in ASCII
+            "CKA_TOKEN 01",
             "CKA_MODIFIABLE 01",
             "CKA_ENCRYPT 01",
             "CKA_VERIFY 01",
@@ -69,7 +69,7 @@ public class PKCS11RSAKeyAttributesTests
         PKCS11RSAKeyPairArgs args = new PKCS11RSAKeyPairArgs
         {
             keySize = 1024,
-            publicKeyFlags = CK_ATTRIBUTE_TYPE.CKA_ID | CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_BINARY,
+            publicKeyFlags = CK_ATTRIBUTE_TYPE.CKA_ID | CK_ATTRIBUTE_TYPE.CKA_LABEL,
             decryptSignFlags = CK_ATTRIBUTE_TYPE.CKA_SIGN,
             privateKeyID = new byte[] { 0x01 },
             publicKeyID = new byte[] { 0x02 },
@@ -79,14 +79,14 @@ public class PKCS11RSAKeyAttributesTests
 
         Assert.Equal(new[]
         {
-            "CK_OTP_FORMAT_HEXADECIMAL 01",
-            "CK_OTP_FORMAT_ALPHANUMERIC 01",
+            "CKA_TOKEN 01",
+            "CKA_PRIVATE 01",
             "CKA_DECRYPT 00",
             "CKA_SIGN 01",
             "CKA_KEY_TYPE 00000000"
         }, Contents(privateKey));
         // The label flag is set but no label is given, so only the ID comes before the fixed part.
-        Assert.Equal(new[] { CK_ATTRIBUTE_TYPE.CKA_ID, CK_ATTRIBUTE_TYPE.CK_OTP_FORMAT_HEXADECIMAL }, publicKey.getAttributes.Take(2).Select(a => a.type));
+        Assert.Equal(new[] { CK_ATTRIBUTE_TYPE.CKA_ID, CK_ATTRIBUTE_TYPE.CKA_TOKEN }, publicKey.getAttributes.Take(2).Select(a => a.type));
 
         privateKey.uninitializeKeyAttributes();
         publicKey.uninitializeKeyAttributes();
