@@ -57,14 +57,14 @@ namespace ZalmeVel
                     tempValue = (PKCS11ReturnCode)(uint)Math.Abs((int)(uint)tempValue);
                 }
 
-                // Only codes below 0x800003FC get a description from ToStringValue; codes at or
-                // above it get the fixed "Unsupported" text instead.
-                if ((uint)tempValue < 0x800003FC)
+                // Only codes below CKR_MAX_RETURN_VALUE get a description from ToStringValue; codes
+                // at or above it get the fixed "Unsupported" text instead.
+                if (tempValue < PKCS11ReturnCode.CKR_MAX_RETURN_VALUE)
                 {
                     localMessage += "PKCS11 Error Code: "
                     + tempValue.ToString()
                     + " (0x"
-                    + ((int)(uint)tempValue).ToString("X8")
+                    + ((uint)tempValue).ToString("X8")
                     + ") "
                     + tempValue.ToStringValue()
                     + ".";
@@ -74,7 +74,7 @@ namespace ZalmeVel
                     localMessage += "PKCS11 Error Code: "
                     + tempValue.ToString()
                     + " (0x"
-                    + ((int)(uint)tempValue).ToString("X8")
+                    + ((uint)tempValue).ToString("X8")
                     + ") " + "Unsupported error code, no description available.";
                 }
 
