@@ -1294,7 +1294,7 @@ namespace ZalmeVel
                     // A zero-length array still goes through allocation and copy, and ulValueLen
                     // is recorded as 0. What AllocateMemory returns for 0 decides whether pValue
                     // is zero.
-                    pointer = UnmanagedMemoryUtils.AllocateMemory((int)value.Length);
+                    pointer = UnmanagedMemoryUtils.AllocateMemory(value.Length);
 
                     UnmanagedMemoryUtils.WriteToMemoryBlock(pointer, value.Length, value);
 

@@ -162,14 +162,14 @@ namespace ZalmeVel
 
                 // Decrypt and sign are written on every call, as false when their flags are
                 // missing, so the template always states them explicitly.
-                returnCode = PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_DECRYPT, _keyArgs.decryptSignFlags.HasFlag(CK_ATTRIBUTE_TYPE.CKA_DECRYPT) ? true : false, out newAttribute);
+                returnCode = PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_DECRYPT, _keyArgs.decryptSignFlags.HasFlag(CK_ATTRIBUTE_TYPE.CKA_DECRYPT), out newAttribute);
                 if (returnCode != PKCS11ReturnCode.CKR_OK)
                 {
                     throw new PKCS11Exception("Failed to create 'CKA_DECRYPT' attribute", returnCode);
                 }
                 _keyTemplate.Add(newAttribute);
 
-                returnCode = PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_SIGN, _keyArgs.decryptSignFlags.HasFlag(CK_ATTRIBUTE_TYPE.CKA_SIGN) ? true : false, out newAttribute);
+                returnCode = PKCS11CKAUtils.createAttribute(CK_ATTRIBUTE_TYPE.CKA_SIGN, _keyArgs.decryptSignFlags.HasFlag(CK_ATTRIBUTE_TYPE.CKA_SIGN), out newAttribute);
                 if (returnCode != PKCS11ReturnCode.CKR_OK)
                 {
                     throw new PKCS11Exception("Failed to create 'CKA_SIGN' attribute", returnCode);
