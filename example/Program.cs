@@ -76,7 +76,7 @@ class Program
             {
                 byte[] value = new byte[attribute.ulValueLen];
                 Marshal.Copy(attribute.pValue, value, 0, value.Length);
-                Console.WriteLine("{0,-19} {1,4} bytes: {2}", (CKA)(uint)attribute.type, attribute.ulValueLen, Convert.ToHexString(value));
+                Console.WriteLine("{0,-19} {1,4} bytes: {2}", (CKA)attribute.type, attribute.ulValueLen, Convert.ToHexString(value));
             }
 
             rv = PKCS11CKAUtils.destroyAttributes(ref attributes);
@@ -109,7 +109,7 @@ class Program
     {
         if (rv != CKR.CKR_OK)
         {
-            Fail((PKCS11ReturnCode)(uint)rv, step + " failed");
+            Fail((PKCS11ReturnCode)rv, step + " failed");
         }
     }
 
