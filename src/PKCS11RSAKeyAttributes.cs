@@ -326,8 +326,8 @@ namespace ZalmeVel
                         + ".";
                 }
 
-                // Logs through a logger fetched on each call instead of the shared static one; the
-                // output goes to the same class logger.
+                // Logs through a logger fetched on each call instead of the shared static one, so
+                // the output goes to the logger named after this class, not after the base class.
                 LogManager.GetCurrentClassLogger()?.Error(message);
             }
 
