@@ -54,7 +54,7 @@ namespace ZalmeVel
 
                 if ((uint)tempValue < 0)
                 {
-                    tempValue = (PKCS11ReturnCode)(uint)Math.Abs((int)(uint)tempValue);
+                    tempValue = (PKCS11ReturnCode)Math.Abs((int)tempValue);
                 }
 
                 // Only codes below CKR_MAX_RETURN_VALUE get a description from ToStringValue; codes
